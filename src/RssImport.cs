@@ -102,7 +102,7 @@ namespace Renmenex.ContentUpdate
 						{
 							FirstTimeContent = false;
 							WriteMessage("Get overridable Container");
-							myContainer = blogEntryList.Containers[1];
+							myContainer = blogEntryList.Containers[0];
 
 						}
 
@@ -116,11 +116,11 @@ namespace Renmenex.ContentUpdate
 							myContainer.Fields["Bild"].Value = imageUrl;
 							WriteMessage("End Writing Entry");
 							myContainer.GetRelationTo(myContainer.ParentId).Status = RelationStatus.Overridable;
-						
-							// Ids not collected here are deleted by the pass below.
-							RssLineNew.Add(myContainer.Id);
 
 						}
+
+						// Each entry that a feed item found or created stays; the pass below deletes the others.
+						RssLineNew.Add(myContainer.Id);
 
 					}
 
