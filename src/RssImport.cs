@@ -37,8 +37,7 @@ namespace Renmenex.ContentUpdate
 
 
 
-				Rss.RssFeed  rFeeds = new Rss.RssFeed();
-				rFeeds = Rss.RssFeed.Read(Task.Value1);
+				Rss.RssFeed rFeed = Rss.RssFeed.Read(Task.Value1);
 	
 				ArrayList RssLineNew = new ArrayList();
 
@@ -46,7 +45,7 @@ namespace Renmenex.ContentUpdate
 				WriteMessage("End Feed read");
 				bool FirstTimeContent=false;
 
-				foreach (Rss.RssChannel rChannel in rFeeds.Channels)
+				foreach (Rss.RssChannel rChannel in rFeed.Channels)
 				{
 
 					WriteMessage("Start Channel");
