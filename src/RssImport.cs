@@ -107,7 +107,7 @@ namespace Renmenex.ContentUpdate
 
                         // New entries are always written, and existing ones only when their
                         // relation is Overridable.
-                        if (FirstTimeContent || myContainer.GetRelationTo(myContainer.ParentId).Status == RelationStatus.Overridable && !FirstTimeContent)
+                        if (FirstTimeContent || myContainer.GetRelationTo(myContainer.ParentId).Status == RelationStatus.Overridable)
 						{
 							WriteMessage("Start Writing Entry");
 							myContainer.Fields["ArtNr"].Value = rItem.Title;
