@@ -39,7 +39,7 @@ namespace Renmenex.ContentUpdate
 
 				Rss.RssFeed rFeed = Rss.RssFeed.Read(Task.Value1);
 	
-				ArrayList RssLineNew = new ArrayList();
+				ArrayList feedEntryIds = new ArrayList();
 
 
 				WriteMessage("End Feed read");
@@ -119,7 +119,7 @@ namespace Renmenex.ContentUpdate
 						}
 
 						// Each entry that a feed item found or created stays; the pass below deletes the others.
-						RssLineNew.Add(myContainer.Id);
+						feedEntryIds.Add(myContainer.Id);
 
 					}
 
@@ -133,7 +133,7 @@ namespace Renmenex.ContentUpdate
 
 				foreach (Container myContainer in CompareSet.Containers)
 				{
-					if (!RssLineNew.Contains(myContainer.Id))
+					if (!feedEntryIds.Contains(myContainer.Id))
 					{
 						WriteMessage(myContainer.Id + " Löschen");
 						myContainer.Delete();
